@@ -240,7 +240,6 @@ namespace TaleWorlds.CampaignSystem.GameMenus
     {
         public enum LeaveType
         {
-            Default,
             Leave,
             Manage
         }

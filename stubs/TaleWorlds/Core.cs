@@ -24,11 +24,9 @@ namespace TaleWorlds.Core
         public InformationMessage(string information, Color color)
         {
             Information = information;
-            Color = color;
         }
 
         public string Information { get; }
-        public Color Color { get; }
     }
 
     public class InquiryData
@@ -38,7 +36,6 @@ namespace TaleWorlds.Core
         {
             TitleText = titleText;
             Text = text;
-            IsAffirmativeOptionShown = isAffirmativeOptionShown;
             IsNegativeOptionShown = isNegativeOptionShown;
             AffirmativeText = affirmativeText;
             NegativeText = negativeText;
@@ -48,7 +45,6 @@ namespace TaleWorlds.Core
 
         public string TitleText { get; }
         public string Text { get; }
-        public bool IsAffirmativeOptionShown { get; }
         public bool IsNegativeOptionShown { get; }
         public string AffirmativeText { get; }
         public string NegativeText { get; }
