@@ -65,10 +65,10 @@ namespace Rulership
                     InformationManager.DisplayMessage(new InformationMessage(new TextObject(petition.title).ToString(), Colors.Red));
                 }
             }
-            catch (Exception message)
+            catch (Exception e)
             {
                 InformationManager.ShowInquiry(
-                    new InquiryData(new TextObject("{=EWD4Op6d}Exception Thrown in town-path").ToString(), new TextObject(message.ToString() + "\n\nPlease attach as a screenshot to any bug reports.").ToString(),
+                    new InquiryData(new TextObject("{=EWD4Op6d}Exception Thrown in town-path").ToString(), new TextObject(e.ToString() + "\n\nPlease attach as a screenshot to any bug reports.").ToString(),
                     true, false, new TextObject("{=yS7PvrTD}OK").ToString(), null, null, null, ""), false);
             }
             try
@@ -90,10 +90,10 @@ namespace Rulership
                     InformationManager.DisplayMessage(new InformationMessage(new TextObject(petition.title).ToString(), Colors.Red));
                 }
             }
-            catch (Exception message)
+            catch (Exception e)
             {
                 InformationManager.ShowInquiry(
-                    new InquiryData(new TextObject("{=EWD4Op6d}Exception Thrown in village-path").ToString(), new TextObject(message.ToString() + "\n\nPlease attach as a screenshot to any bug reports.").ToString(),
+                    new InquiryData(new TextObject("{=EWD4Op6d}Exception Thrown in village-path").ToString(), new TextObject(e.ToString() + "\n\nPlease attach as a screenshot to any bug reports.").ToString(),
                     true, false, new TextObject("{=yS7PvrTD}OK").ToString(), null, null, null, ""), false);
             }
             try
@@ -115,10 +115,10 @@ namespace Rulership
                     InformationManager.DisplayMessage(new InformationMessage(new TextObject(petition.title).ToString(), Colors.Red));
                 }
             }
-            catch (Exception message)
+            catch (Exception e)
             {
                 InformationManager.ShowInquiry(
-                    new InquiryData(new TextObject("{=EWD4Op6d}Exception Thrown in castle-path").ToString(), new TextObject(message.ToString() + "\n\nPlease attach as a screenshot to any bug reports.").ToString(),
+                    new InquiryData(new TextObject("{=EWD4Op6d}Exception Thrown in castle-path").ToString(), new TextObject(e.ToString() + "\n\nPlease attach as a screenshot to any bug reports.").ToString(),
                     true, false, new TextObject("{=yS7PvrTD}OK").ToString(), null, null, null, ""), false);
             }
         }
