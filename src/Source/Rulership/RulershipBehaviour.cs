@@ -20,13 +20,13 @@ namespace Rulership
         public static System.Random rand;
         public static CampaignTime last_petition;
 
-        private void OnSessionLaunched(CampaignGameStarter obj)
+        private void OnSessionLaunched(CampaignGameStarter starter)
         {
             try
             {
-                add_rulership_town_menus(obj);
-                add_rulership_village_menus(obj);
-                add_rulership_castle_menus(obj);
+                add_rulership_town_menus(starter);
+                add_rulership_village_menus(starter);
+                add_rulership_castle_menus(starter);
                 rand = new Random();
                 last_petition = CampaignTime.Zero;
                 InformationManager.DisplayMessage(new InformationMessage(new TextObject("Rulership options are available in player-owned towns!").ToString(), Colors.Red));
@@ -52,67 +52,67 @@ namespace Rulership
         {
         }
 
-        public void add_rulership_town_menus(CampaignGameStarter obj)
+        public void add_rulership_town_menus(CampaignGameStarter starter)
         {
-            obj.AddGameMenuOption("town_keep", "rulership_town_opt", "{=QazTA60M}Town Rulership",
+            starter.AddGameMenuOption("town_keep", "rulership_town_opt", "{=QazTA60M}Town Rulership",
                 new GameMenuOption.OnConditionDelegate(rulership_menu_town_condition),
                 new GameMenuOption.OnConsequenceDelegate(x => GameMenu.SwitchToMenu("rulership_town")));
 
-            obj.AddGameMenu("rulership_town",
+            starter.AddGameMenu("rulership_town",
                 "As you sit upon your throne, you signal to your men-at-arms to allow the petitioners through.",
                 new OnInitDelegate((MenuCallbackArgs args) =>
                 {
                 }));
 
-            obj.AddGameMenuOption("rulership_town", "leave", "Enough for today.",
+            starter.AddGameMenuOption("rulership_town", "leave", "Enough for today.",
                 new GameMenuOption.OnConditionDelegate(back_on_condition),
                 new GameMenuOption.OnConsequenceDelegate(x => GameMenu.SwitchToMenu("town_keep")));
 
-            obj.AddGameMenuOption("rulership_town", "next_petitioner", "Listen to the next petitioner...",
+            starter.AddGameMenuOption("rulership_town", "next_petitioner", "Listen to the next petitioner...",
                 new GameMenuOption.OnConditionDelegate(RulershipBehaviour.enough_time_passed),
                 new GameMenuOption.OnConsequenceDelegate(RulershipBehaviour.get_petition_town));
 
         }
 
-        public void add_rulership_village_menus(CampaignGameStarter obj)
+        public void add_rulership_village_menus(CampaignGameStarter starter)
         {
-            obj.AddGameMenuOption("village", "rulership_village_opt", "{=QazTA60M}Village Rulership",
+            starter.AddGameMenuOption("village", "rulership_village_opt", "{=QazTA60M}Village Rulership",
                 new GameMenuOption.OnConditionDelegate(rulership_menu_village_condition),
                 new GameMenuOption.OnConsequenceDelegate(x => GameMenu.SwitchToMenu("rulership_village")));
 
-            obj.AddGameMenu("rulership_village",
+            starter.AddGameMenu("rulership_village",
                 "As you sit in your grand tent, you signal your men to let petitioners through.",
                 new OnInitDelegate((MenuCallbackArgs args) =>
                 {
                 }));
 
-            obj.AddGameMenuOption("rulership_village", "leave", "Enough for today.",
+            starter.AddGameMenuOption("rulership_village", "leave", "Enough for today.",
                 new GameMenuOption.OnConditionDelegate(back_on_condition),
                 new GameMenuOption.OnConsequenceDelegate(x => GameMenu.SwitchToMenu("village")));
 
-            obj.AddGameMenuOption("rulership_village", "next_petitioner", "Listen to the next petitioner...",
+            starter.AddGameMenuOption("rulership_village", "next_petitioner", "Listen to the next petitioner...",
                 new GameMenuOption.OnConditionDelegate(RulershipBehaviour.enough_time_passed),
                 new GameMenuOption.OnConsequenceDelegate(RulershipBehaviour.get_petition_village));
 
         }
 
-        public void add_rulership_castle_menus(CampaignGameStarter obj)
+        public void add_rulership_castle_menus(CampaignGameStarter starter)
         {
-            obj.AddGameMenuOption("castle", "rulership_castle_opt", "{=QazTA60M}Castle Rulership",
+            starter.AddGameMenuOption("castle", "rulership_castle_opt", "{=QazTA60M}Castle Rulership",
                 new GameMenuOption.OnConditionDelegate(rulership_menu_castle_condition),
                 new GameMenuOption.OnConsequenceDelegate(x => GameMenu.SwitchToMenu("rulership_castle")));
 
-            obj.AddGameMenu("rulership_castle",
+            starter.AddGameMenu("rulership_castle",
                 "As you sit on your chair, you signal to your men-at-arms to allow the petitioners through.",
                 new OnInitDelegate((MenuCallbackArgs args) =>
                 {
                 }));
 
-            obj.AddGameMenuOption("rulership_castle", "leave", "Enough for today.",
+            starter.AddGameMenuOption("rulership_castle", "leave", "Enough for today.",
                 new GameMenuOption.OnConditionDelegate(back_on_condition),
                 new GameMenuOption.OnConsequenceDelegate(x => GameMenu.SwitchToMenu("castle")));
 
-            obj.AddGameMenuOption("rulership_castle", "next_petitioner", "Listen to the next petitioner...",
+            starter.AddGameMenuOption("rulership_castle", "next_petitioner", "Listen to the next petitioner...",
                 new GameMenuOption.OnConditionDelegate(RulershipBehaviour.enough_time_passed),
                 new GameMenuOption.OnConsequenceDelegate(RulershipBehaviour.get_petition_castle));
 
@@ -329,9 +329,9 @@ namespace Rulership
             }
         }
 
-        public static void benefit_finder(string cons)
+        public static void benefit_finder(string benefit)
         {
-            switch (cons)
+            switch (benefit)
             {
                 case "small_loyalty_reward":
                     loyalty_change(ConfigLoader.Instance.Config.small_loyalty_amount);
@@ -437,19 +437,19 @@ namespace Rulership
             MobileParty.MainParty.RecentEventsMorale += d;
         }
 
-        public static void militia_change(int num1)
+        public static void militia_change(int d)
         {
-            num1 = (int)((0.5 * rand.NextDouble() + 0.5) * num1);
-            Settlement.CurrentSettlement.MilitaParty.MemberRoster.AddToCounts(Settlement.CurrentSettlement.Culture.MeleeMilitiaTroop, (int)(0.5 * num1));
-            Settlement.CurrentSettlement.MilitaParty.MemberRoster.AddToCounts(Settlement.CurrentSettlement.Culture.RangedMilitiaTroop, (int)(0.5 * num1));
+            d = (int)((0.5 * rand.NextDouble() + 0.5) * d);
+            Settlement.CurrentSettlement.MilitaParty.MemberRoster.AddToCounts(Settlement.CurrentSettlement.Culture.MeleeMilitiaTroop, (int)(0.5 * d));
+            Settlement.CurrentSettlement.MilitaParty.MemberRoster.AddToCounts(Settlement.CurrentSettlement.Culture.RangedMilitiaTroop, (int)(0.5 * d));
             Settlement.CurrentSettlement.MilitaParty.MemberRoster.RemoveZeroCounts();
         }
 
-        public static void elite_militia_change(int num1)
+        public static void elite_militia_change(int d)
         {
-            num1 = (int)((0.5 * rand.NextDouble() + 0.5) * num1);
-            Settlement.CurrentSettlement.MilitaParty.MemberRoster.AddToCounts(Settlement.CurrentSettlement.Culture.MeleeEliteMilitiaTroop, (int)(0.50 * num1));
-            Settlement.CurrentSettlement.MilitaParty.MemberRoster.AddToCounts(Settlement.CurrentSettlement.Culture.RangedEliteMilitiaTroop, (int)(0.50 * num1));
+            d = (int)((0.5 * rand.NextDouble() + 0.5) * d);
+            Settlement.CurrentSettlement.MilitaParty.MemberRoster.AddToCounts(Settlement.CurrentSettlement.Culture.MeleeEliteMilitiaTroop, (int)(0.50 * d));
+            Settlement.CurrentSettlement.MilitaParty.MemberRoster.AddToCounts(Settlement.CurrentSettlement.Culture.RangedEliteMilitiaTroop, (int)(0.50 * d));
             Settlement.CurrentSettlement.MilitaParty.MemberRoster.RemoveZeroCounts();
         }
 
