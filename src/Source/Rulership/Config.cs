@@ -10,7 +10,7 @@ namespace Rulership
     public class Config
     {
         public float petition_chance = 1.00f;
-        public float petition_time = 6.00f; // Number of Days between petitions
+        public float petition_time = 6.00f; // Number of hours between petitions
 
         // Config File for Reward (gold, prosperity, etc.).
         public int  small_gold_amount = 100;
